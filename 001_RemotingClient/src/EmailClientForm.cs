@@ -353,7 +353,8 @@ namespace RemotingClient
                 // No port is given, so this channel only makes outgoing calls. The service is
                 // always addressed on port 9998.
                 tcpChannel = new TcpChannel();
-                ChannelServices.RegisterChannel(tcpChannel, true);
+                // Secured where the runtime can secure it: Mono cannot, as for the service's channel.
+                ChannelServices.RegisterChannel(tcpChannel, Type.GetType("Mono.Runtime") == null);
                 Type remoteType = typeof(EmailConfigurationInterface);
                 // GetObject only builds a proxy and does not contact the service. An unreachable
                 // service first fails inside the read triggered below.

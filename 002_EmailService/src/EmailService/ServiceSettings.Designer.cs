@@ -120,6 +120,18 @@ namespace EmailService {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool _settingServerSsl {
+            get {
+                return ((bool)(this["_settingServerSsl"]));
+            }
+            set {
+                this["_settingServerSsl"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("0")]
         public int _settingSendDelay {
             get {

@@ -29,6 +29,8 @@ namespace Tests
         public ServiceFixture()
         {
             Directory.CreateDirectory(WorkDir);
+            // The client stores its language under Mono's local application data.
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", WorkDir);
             foreach (String old in Directory.GetDirectories(BinDir, "EmailService.exe_Url_*"))
             {
                 Directory.Delete(old, true);

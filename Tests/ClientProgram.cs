@@ -30,8 +30,13 @@ namespace Tests
             Window.WaitForWindow();
         }
 
+        // Closes the dialogs that a failed test leaves open, then the window.
         public void Dispose()
         {
+            while (Window.Dialog() != null)
+            {
+                Window.Answer(DialogResult.Cancel);
+            }
             Window.Close();
             uiThread.Join();
             AppDomain.Unload(domain);

@@ -43,7 +43,7 @@ namespace EmailService
             // fired.
             try
             {
-                SmtpClient m_SmtpClient = new SmtpClient();
+                using SmtpClient m_SmtpClient = new SmtpClient();
 
                 m_SmtpClient.UseDefaultCredentials = false;
 
@@ -115,10 +115,10 @@ namespace EmailService
         {
             String strError = "Error: ";
             /* Create an SMTP Client*/
-            SmtpClient m_SmtpClient = new SmtpClient();
+            using SmtpClient m_SmtpClient = new SmtpClient();
 
             /* Create a Mail Message*/
-            MailMessage m_MailMessage = new MailMessage();
+            using MailMessage m_MailMessage = new MailMessage();
 
             /* Set any logon credentials */
             try

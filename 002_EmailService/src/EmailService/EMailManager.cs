@@ -10,7 +10,7 @@ namespace EmailService
     /// </summary>
     public class EMailManager
     {
-        private EmailService parentForm;
+        private EmailService parentService;
 
         /// <summary>
         /// True only after every client property was assigned without an exception. No connection
@@ -20,8 +20,8 @@ namespace EmailService
 
         public EMailManager(EmailService parent)
         {
-            // Set the parent form
-            parentForm = parent;
+            // Set the parent service
+            parentService = parent;
         }
 
         /// <summary>
@@ -64,32 +64,32 @@ namespace EmailService
                 // general catch.
                 m_SmtpClient.Port = m_port;
                 p_settingsTested = true;
-                return parentForm.CONST_SUCCESS;
+                return parentService.CONST_SUCCESS;
             }
             catch (InvalidOperationException m_err)
             {
-                parentForm.log(strError + "(11)" + (m_err.InnerException != null ? m_err.InnerException.Message : m_err.Message), m_err.ToString() ,true);
-                return parentForm.CONST_STOP_SERVICE;
+                parentService.log(strError + "(11)" + (m_err.InnerException != null ? m_err.InnerException.Message : m_err.Message), m_err.ToString() ,true);
+                return parentService.CONST_STOP_SERVICE;
             }
             catch (SmtpFailedRecipientException m_err)
             {
-                parentForm.log(strError + "(12)" + (m_err.InnerException != null ? m_err.InnerException.Message : m_err.Message), m_err.ToString(), true);
-                return parentForm.CONST_STOP_SERVICE;
+                parentService.log(strError + "(12)" + (m_err.InnerException != null ? m_err.InnerException.Message : m_err.Message), m_err.ToString(), true);
+                return parentService.CONST_STOP_SERVICE;
             }
             catch (FormatException m_err)
             {
-                parentForm.log(strError + "(13)" + (m_err.InnerException != null ? m_err.InnerException.Message : m_err.Message), m_err.ToString(), true);
-                return parentForm.CONST_STOP_SERVICE;
+                parentService.log(strError + "(13)" + (m_err.InnerException != null ? m_err.InnerException.Message : m_err.Message), m_err.ToString(), true);
+                return parentService.CONST_STOP_SERVICE;
             }
             catch (SmtpException m_err)
             {
-                parentForm.log(strError + "(14)" + (m_err.InnerException != null ? m_err.InnerException.Message : m_err.Message), m_err.ToString(), true);
-                return parentForm.CONST_STOP_SERVICE;
+                parentService.log(strError + "(14)" + (m_err.InnerException != null ? m_err.InnerException.Message : m_err.Message), m_err.ToString(), true);
+                return parentService.CONST_STOP_SERVICE;
             }
             catch (Exception m_err)
             {
-                parentForm.log(strError + "(15)" + (m_err.InnerException != null ? m_err.InnerException.Message : m_err.Message), m_err.ToString(), true);
-                return parentForm.CONST_STOP_SERVICE;
+                parentService.log(strError + "(15)" + (m_err.InnerException != null ? m_err.InnerException.Message : m_err.Message), m_err.ToString(), true);
+                return parentService.CONST_STOP_SERVICE;
             }
         }
 
@@ -144,61 +144,61 @@ namespace EmailService
             {
                 if (m_err.InnerException != null)
                 {
-                    parentForm.log(strError + "(1)" + m_err.InnerException.Message, m_err.ToString() ,false);
+                    parentService.log(strError + "(1)" + m_err.InnerException.Message, m_err.ToString() ,false);
                 }
                 else
                 {
-                    parentForm.log(strError + "(1)" + m_err.Message, m_err.ToString(), false);
+                    parentService.log(strError + "(1)" + m_err.Message, m_err.ToString(), false);
                 }
-                return parentForm.CONST_STOP_SERVICE;
+                return parentService.CONST_STOP_SERVICE;
             }
             catch (SmtpFailedRecipientException m_err)
             {
                 if (m_err.InnerException != null)
                 {
-                    parentForm.log(strError + "(2)" + m_err.InnerException.Message, m_err.ToString(), false);
+                    parentService.log(strError + "(2)" + m_err.InnerException.Message, m_err.ToString(), false);
                 }
                 else
                 {
-                    parentForm.log(strError + "(2)" + m_err.Message, m_err.ToString(), false);
+                    parentService.log(strError + "(2)" + m_err.Message, m_err.ToString(), false);
                 }
-                return parentForm.CONST_STOP_SERVICE;
+                return parentService.CONST_STOP_SERVICE;
             }
             catch (FormatException m_err)
             {
                 if (m_err.InnerException != null)
                 {
-                    parentForm.log(strError + "(3)" + m_err.InnerException.Message, m_err.ToString(), false);
+                    parentService.log(strError + "(3)" + m_err.InnerException.Message, m_err.ToString(), false);
                 }
                 else
                 {
-                    parentForm.log(strError + "(3)" + m_err.Message, m_err.ToString(), false);
+                    parentService.log(strError + "(3)" + m_err.Message, m_err.ToString(), false);
                 }
-                return parentForm.CONST_STOP_SERVICE;
+                return parentService.CONST_STOP_SERVICE;
             }
             catch (SmtpException m_err)
             {
                 if (m_err.InnerException != null)
                 {
-                    parentForm.log(strError + "(4)" + m_err.InnerException.Message, m_err.ToString(), false);
+                    parentService.log(strError + "(4)" + m_err.InnerException.Message, m_err.ToString(), false);
                 }
                 else
                 {
-                    parentForm.log(strError + "(4)" + m_err.Message, m_err.ToString(), false);
+                    parentService.log(strError + "(4)" + m_err.Message, m_err.ToString(), false);
                 }
-                return parentForm.CONST_STOP_SERVICE;
+                return parentService.CONST_STOP_SERVICE;
             }
             catch (Exception m_err)
             {
                 if (m_err.InnerException != null)
                 {
-                    parentForm.log( strError + "(5)" + m_err.InnerException.Message, m_err.ToString(), false);
+                    parentService.log( strError + "(5)" + m_err.InnerException.Message, m_err.ToString(), false);
                 }
                 else
                 {
-                    parentForm.log(strError + "(5)" + m_err.Message, m_err.ToString(), false);
+                    parentService.log(strError + "(5)" + m_err.Message, m_err.ToString(), false);
                 }
-                return parentForm.CONST_STOP_SERVICE;
+                return parentService.CONST_STOP_SERVICE;
             }
 
             // Malformed addresses throw FormatException and return CONST_FAIL_EMAIL (8). A null or
@@ -223,72 +223,72 @@ namespace EmailService
 
                 /* Send the SMTP Message to the server */
                 m_SmtpClient.Send(m_MailMessage);
-                return parentForm.CONST_SUCCESS;
+                return parentService.CONST_SUCCESS;
             }
             catch (InvalidOperationException m_err)
             {
                 if (m_err.InnerException != null)
                 {
-                    parentForm.log(strError + "(6)" + m_err.InnerException.Message, m_err.ToString(), false);
+                    parentService.log(strError + "(6)" + m_err.InnerException.Message, m_err.ToString(), false);
                 }
                 else
                 {
-                    parentForm.log(strError + "(6)" + m_err.Message, m_err.ToString(), false);
+                    parentService.log(strError + "(6)" + m_err.Message, m_err.ToString(), false);
                 }
                 // Send throws this when Host is null or empty.
-                return parentForm.CONST_STOP_SERVICE;
+                return parentService.CONST_STOP_SERVICE;
             }
             catch (SmtpFailedRecipientException m_err)
             {
                 if (m_err.InnerException != null)
                 {
-                    parentForm.log(strError + "(7)" + m_err.InnerException.Message, m_err.ToString(), false);
+                    parentService.log(strError + "(7)" + m_err.InnerException.Message, m_err.ToString(), false);
                 }
                 else
                 {
-                    parentForm.log(strError + "(7)" + m_err.Message, m_err.ToString(), false);
+                    parentService.log(strError + "(7)" + m_err.Message, m_err.ToString(), false);
                 }
                 // Recipient rejections fail only this message. This includes
                 // SmtpFailedRecipientsException, which derives from this type.
-                return parentForm.CONST_FAIL_EMAIL;
+                return parentService.CONST_FAIL_EMAIL;
             }
             catch (FormatException m_err)
             {
                 if (m_err.InnerException != null)
                 {
-                    parentForm.log(strError + "(8)" + m_err.InnerException.Message, m_err.ToString(), false);
+                    parentService.log(strError + "(8)" + m_err.InnerException.Message, m_err.ToString(), false);
                 }
                 else
                 {
-                    parentForm.log(strError + "(8)" + m_err.Message, m_err.ToString(), false);
+                    parentService.log(strError + "(8)" + m_err.Message, m_err.ToString(), false);
                 }
-                return parentForm.CONST_FAIL_EMAIL;
+                return parentService.CONST_FAIL_EMAIL;
             }
             catch (SmtpException m_err)
             {
                 if (m_err.InnerException != null)
                 {
-                    parentForm.log(strError + "(9)" + m_err.InnerException.Message, m_err.ToString(), false);
+                    parentService.log(strError + "(9)" + m_err.InnerException.Message, m_err.ToString(), false);
                 }
                 else
                 {
-                    parentForm.log(strError + "(9)" + m_err.Message, m_err.ToString(), false);
+                    parentService.log(strError + "(9)" + m_err.Message, m_err.ToString(), false);
                 }
                 // Any other SMTP failure, such as a refused connection, a login failure or a
                 // timeout, asks the caller to retry the connection.
-                return parentForm.CONST_RETRY_CONNECT;
+                return parentService.CONST_RETRY_CONNECT;
             }
             catch (Exception m_err)
             {
                 if (m_err.InnerException != null)
                 {
-                    parentForm.log(strError + "(10)" + m_err.InnerException.Message, m_err.ToString(), false);
+                    parentService.log(strError + "(10)" + m_err.InnerException.Message, m_err.ToString(), false);
                 }
                 else
                 {
-                    parentForm.log(strError + "(10)" + m_err.Message, m_err.ToString(), false);
+                    parentService.log(strError + "(10)" + m_err.Message, m_err.ToString(), false);
                 }
-                return parentForm.CONST_STOP_SERVICE;
+                return parentService.CONST_STOP_SERVICE;
             }
         }
     }

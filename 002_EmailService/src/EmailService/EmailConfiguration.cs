@@ -12,15 +12,15 @@ namespace EmailService
     /// </summary>
     public class EmailConfiguration : MarshalByRefObject, EmailConfigurationInterface
     {
-        private EmailService parentForm;
+        private EmailService parentService;
         // Called by notify, so that the service takes the new settings.
         private NotifyCallback p_notifyCallback;
         private ArrayList p_eventLog = new ArrayList();
 
         public EmailConfiguration(EmailService parent, NotifyCallback m_notifyCallback)
         {
-            // Set the parent form
-            parentForm = parent;
+            // Set the parent service
+            parentService = parent;
             p_notifyCallback = m_notifyCallback;
         }
 
@@ -52,7 +52,7 @@ namespace EmailService
 
         public void notifySendTestMail(String m_testEmailAddress, String m_testText)
         {
-            if (parentForm.sendMail(m_testEmailAddress, m_testText) == parentForm.CONST_SUCCESS)
+            if (parentService.sendMail(m_testEmailAddress, m_testText) == parentService.CONST_SUCCESS)
             {
                 logEvent("Test mail sent to " + m_testEmailAddress, true);
             }

@@ -10,12 +10,12 @@ namespace EmailService
      */
     public class FileManager
     {
-        private EmailService parentForm;
+        private EmailService parentService;
 
         public FileManager(EmailService parent)
         {
-            // Set the parent form
-            parentForm = parent;
+            // Set the parent service
+            parentService = parent;
         }
 
         /// <summary>
@@ -41,19 +41,19 @@ namespace EmailService
                     }
                     else
                     {
-                        parentForm.log("Source (" + m_oldFilepath + ") does not exist or destination (" + m_newFilePath + ") already exists.",false);
+                        parentService.log("Source (" + m_oldFilepath + ") does not exist or destination (" + m_newFilePath + ") already exists.",false);
                         return 1;
                     }
                 }
             }
             catch (IOException m_err)
             {
-                parentForm.log("Error: ", m_err.ToString(),false);
+                parentService.log("Error: ", m_err.ToString(),false);
                 return 1;
             }
             catch (Exception m_err)
             {
-                parentForm.log("Error : " + m_err.Message, m_err.ToString(), false);
+                parentService.log("Error : " + m_err.Message, m_err.ToString(), false);
                 return 1;
             }
             return 1;
@@ -69,7 +69,7 @@ namespace EmailService
             {
                 if ((m_filePath != null) && (m_filePath.Length > 0))
                 {
-                    parentForm.log("Deleting: " + m_filePath,false);
+                    parentService.log("Deleting: " + m_filePath,false);
                     FileInfo m_deleteFile = new FileInfo(m_filePath);
                     if (m_deleteFile.Exists)
                     {
@@ -77,19 +77,19 @@ namespace EmailService
                     }
                     else
                     {
-                        parentForm.log("Error: ", "File for deletion does not exist: " + m_filePath, false);
+                        parentService.log("Error: ", "File for deletion does not exist: " + m_filePath, false);
                     }
                     return 0;
                 }
             }
             catch (IOException m_err)
             {
-                parentForm.log("Error: ", m_err.ToString(), false);
+                parentService.log("Error: ", m_err.ToString(), false);
                 return 1;
             }
             catch (Exception m_err)
             {
-                parentForm.log("Error : " + m_err.Message, m_err.ToString(), false);
+                parentService.log("Error : " + m_err.Message, m_err.ToString(), false);
                 return 1;
             }
             return 1;
@@ -115,7 +115,7 @@ namespace EmailService
         /// </summary>
         public void sendToFailed(String m_filename)
         {
-            parentForm.log("Renaming file :" + m_filename + " to " + m_filename + ".Failed", false);
+            parentService.log("Renaming file :" + m_filename + " to " + m_filename + ".Failed", false);
             fileRename(m_filename, m_filename + ".Failed");
         }
 
@@ -211,7 +211,7 @@ namespace EmailService
                 // error.
                 if (strArray[2] == null)
                 {
-                    parentForm.log("XML file does not contain the correct version number", false);
+                    parentService.log("XML file does not contain the correct version number", false);
                     return null;
                 }
                 // Only null is tested here, so an empty ID or Message is returned as found.
@@ -222,17 +222,17 @@ namespace EmailService
                 // Both checks always run so that each missing field gets its own log line.
                 if ((strArray[0] == null) || (strArray[0].Length == 0))
                 {
-                    parentForm.log("NotificationID not found in XML", false);
+                    parentService.log("NotificationID not found in XML", false);
                 }
                 if ((strArray[1] == null) || (strArray[1].Length == 0))
                 {
-                    parentForm.log("Message not found in XML", false);
+                    parentService.log("Message not found in XML", false);
                 }
                 return null;
             }
             catch (System.Xml.XmlException m_err)
             {
-                parentForm.log("Error reading XML file content: " + m_err.Message, m_err.ToString(), false);
+                parentService.log("Error reading XML file content: " + m_err.Message, m_err.ToString(), false);
                 if (xmlContent != null)
                 {
                     xmlContent.Close();
@@ -245,7 +245,7 @@ namespace EmailService
             }
             catch (Exception m_err)
             {
-                parentForm.log("Error : " + m_err.Message, m_err.ToString(), false);
+                parentService.log("Error : " + m_err.Message, m_err.ToString(), false);
                 if (xmlContent != null)
                 {
                     xmlContent.Close();

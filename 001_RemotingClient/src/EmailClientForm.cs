@@ -105,7 +105,7 @@ namespace RemotingClient
         /// Returns -9999 for non-numeric or out-of-range text. That value lies outside every range
         /// accepted on save, so bad input always takes the rejection branch.
         /// </summary>
-        public int ConverToInt(string stringVal)
+        public int ConvertToInt(string stringVal)
         {
             try
             {
@@ -136,7 +136,7 @@ namespace RemotingClient
                     remoteObject.setDefaultEmailSubject(guiDefaultSubjectTextBox.Text);
                     remoteObject.setSourceAddress(guiSourceEmailAddressTextBox.Text);
                     remoteObject.setServerAddress(guiAddressTextBox.Text);
-                    int portValue = ConverToInt(guiPortTextBox.Text);
+                    int portValue = ConvertToInt(guiPortTextBox.Text);
                     // Valid ports are 1 to 65535. On rejection the box is reset to the service's
                     // value and the other fields are still saved.
                     if ((portValue > 0) && (portValue <= 65535))
@@ -155,7 +155,7 @@ namespace RemotingClient
                     remoteObject.setServiceRunState(guiRadioButtonStarted.Checked);
                     remoteObject.setServerSsl(guiSslEnabledCheckbox.Checked);
                     remoteObject.setLogPath(guiLogFolderTextBox.Text);
-                    portValue = ConverToInt(guiEmailSendDelayTextBox.Text);
+                    portValue = ConvertToInt(guiEmailSendDelayTextBox.Text);
                     // Reuses portValue for the send delay. Accepted range is 300 to 60000, passed
                     // on unscaled.
                     if ((portValue >= 300) && (portValue <= 60000))
@@ -168,7 +168,7 @@ namespace RemotingClient
                         MessageBox.Show(getResourceString("EmailSendDelayNotValid"));
                         guiEmailSendDelayTextBox.Text = remoteObject.getSendDelay().ToString();
                     }
-                    portValue = ConverToInt(guiReconnectDelayTestBox.Text);
+                    portValue = ConvertToInt(guiReconnectDelayTestBox.Text);
                     // The box holds seconds and the service stores milliseconds: 5 to 1800 s
                     // becomes 5000 to 1800000, for example 30 becomes 30000.
                     if ((portValue >= 5) && (portValue <= 1800))
